@@ -256,9 +256,10 @@ namespace Brimerel.MIP.Platform.Common
                     // Rewound so the caller reads the decompressed data from the start.
                     temp.Position = 0;
                 }
-                catch (InvalidDataException)
+                catch (Exception e) when (e is InvalidDataException || e is IOException)
                 {
-                    // Not GZip data: the input is treated as already uncompressed.
+                    // Not GZip data (Mono reports it as IOException): the input is treated as
+                    // already uncompressed.
                     original.Position = 0;
                     return original;
                 }

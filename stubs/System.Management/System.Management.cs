@@ -1,0 +1,102 @@
+// Stand-in for WMI's System.Management on machines without WMI. It holds only the members that
+// ComputerInfo calls and answers its two queries from the processor topology that Linux exposes
+// under /sys/devices/system/cpu.
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace System.Management
+{
+    /// <summary>
+    /// Runs a WMI query. Win32_ComputerSystem gives one row with NumberOfProcessors, the count of
+    /// physical packages; Win32_Processor gives one row per package with its NumberOfCores.
+    /// </summary>
+    public class ManagementObjectSearcher
+    {
+        private readonly string _queryString;
+
+        public ManagementObjectSearcher(string queryString)
+        {
+            _queryString = queryString;
+        }
+
+        public ManagementObjectCollection Get()
+        {
+            // Package id to its distinct core ids, one topology folder per logical processor.
+            var coresByPackage = Directory.GetDirectories("/sys/devices/system/cpu", "cpu*")
+                .Select(cpu => Path.Combine(cpu, "topology"))
+                .Where(Directory.Exists)
+                .GroupBy(topology => File.ReadAllText(Path.Combine(topology, "physical_package_id")).Trim())
+                .ToDictionary(package => package.Key,
+                              package => package.Select(topology => File.ReadAllText(Path.Combine(topology, "core_id")).Trim()).Distinct().Count());
+
+            string className = _queryString.Split(' ').Last();
+            var rows = new List<ManagementBaseObject>();
+            if (className == "Win32_ComputerSystem")
+            {
+                rows.Add(new ManagementBaseObject("NumberOfProcessors", (uint)coresByPackage.Count));
+            }
+            else if (className == "Win32_Processor")
+            {
+                rows.AddRange(coresByPackage.Values.Select(cores => new ManagementBaseObject("NumberOfCores", (uint)cores)));
+            }
+            else
+            {
+                throw new NotSupportedException("Invalid class " + className);
+            }
+
+            return new ManagementObjectCollection(rows);
+        }
+    }
+
+    /// <summary>
+    /// The rows of a query.
+    /// </summary>
+    public class ManagementObjectCollection : IEnumerable<ManagementBaseObject>
+    {
+        private readonly IList<ManagementBaseObject> _rows;
+
+        internal ManagementObjectCollection(IList<ManagementBaseObject> rows)
+        {
+            _rows = rows;
+        }
+
+        public IEnumerator<ManagementBaseObject> GetEnumerator()
+        {
+            return _rows.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    /// <summary>
+    /// One row, read by property name.
+    /// </summary>
+    public class ManagementBaseObject
+    {
+        private readonly string _propertyName;
+        private readonly object _value;
+
+        internal ManagementBaseObject(string propertyName, object value)
+        {
+            _propertyName = propertyName;
+            _value = value;
+        }
+
+        public object this[string propertyName]
+        {
+            get
+            {
+                if (propertyName != _propertyName)
+                {
+                    throw new ArgumentException("Not found: " + propertyName, "propertyName");
+                }
+                return _value;
+            }
+        }
+    }
+}

@@ -74,7 +74,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens
             if (operands.Count != this.NumberOfArguments)
             {
                 return
-                    Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.OperatorInvalidNumberOfArguments, Symbol));
+                    Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.OperatorInvalidNumberOfArguments, Symbol, NumberOfArguments));
             }
 
             return this.DoEvaluate(operands);

@@ -2,6 +2,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using Brimerel.MIP.Platform.Common.FormulaCalculator.Evaluation;
     using Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operands;
 
@@ -66,7 +67,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
             // an exception.
             if (!operands.AreOfType<DoubleOperand>())
             {
-                return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.ArithmeticOperatorInvalidOperandType, Symbol));
+                return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.ArithmeticOperatorInvalidOperandType, Symbol, operands.First().OperandType, operands.Last().OperandType));
             }
 
             // The first value popped is passed as the left operand, so the stack top is treated as

@@ -2,6 +2,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using Brimerel.MIP.Platform.Common.FormulaCalculator.Evaluation;
     using Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operands;
 
@@ -81,7 +82,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
         {
             if (!operands.AreOfType<DoubleOperand>())
             {
-                return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.NumericComparisonOperatorInvalidOperandType, Symbol));
+                return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.NumericComparisonOperatorInvalidOperandType, Symbol, operands.First(x => !(x is DoubleOperand)).OperandType));
             }
 
             // As in arithmetic, the first value popped is the left side.
@@ -102,7 +103,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
             {
                // A mixed or non-boolean pair on this path returns the arithmetic type message, not
                // a comparison one.
-               return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.ArithmeticOperatorInvalidOperandType, Symbol));
+               return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.ArithmeticOperatorInvalidOperandType, Symbol, operands.First().OperandType, operands.Last().OperandType));
             }
 
             var left = operands.Pop() as BooleanOperand;
@@ -125,7 +126,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
             // sizes also differ.
             if (!this.Evaluators.HasDoubleComparisonEvaluator(OperatorType))
             {
-                result.Error = string.Format(Resources.FormulaCalculator.DoubleComparisonOperatorTypeNotSupported, Symbol);
+                result.Error = string.Format(Resources.FormulaCalculator.DoubleComparisonOperatorTypeNotSupported, Symbol, left.OperandType, right.OperandType);
                 return result;
             }
 
@@ -155,7 +156,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
             // operand.
             if (!this.Evaluators.HasBooleanComparisonEvaluator(OperatorType))
             {
-                result.Error = string.Format(Resources.FormulaCalculator.BooleanComparisonOperatorTypeNotSupported, Symbol);
+                result.Error = string.Format(Resources.FormulaCalculator.BooleanComparisonOperatorTypeNotSupported, Symbol, left.OperandType, right.OperandType);
                 return result;
             }
 

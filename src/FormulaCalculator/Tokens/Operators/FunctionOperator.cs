@@ -2,6 +2,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operands;
 
     /// <summary>
@@ -65,7 +66,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
             // Only numeric operands are accepted; a boolean operand gives an error operand.
             if (!operands.AreOfType<DoubleOperand>())
             {
-                return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.ArithmeticOperatorInvalidOperandType, Symbol));
+                return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.ArithmeticOperatorInvalidOperandType, Symbol, operands.First().OperandType, operands.Last().OperandType));
             }
 
             var operand = operands.Pop() as DoubleOperand;

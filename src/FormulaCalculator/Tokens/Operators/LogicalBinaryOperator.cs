@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operands;
 
 namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
@@ -40,7 +41,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
 		{
 			if(!operands.AreOfType<BooleanOperand>())
 			{
-				return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.LogicalOperatorInvalidOperandType, Symbol));
+				return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.LogicalOperatorInvalidOperandType, Symbol, operands.First(x => !(x is BooleanOperand)).OperandType));
 			}
 
 			var right = operands.Pop() as BooleanOperand;

@@ -37,8 +37,9 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
 			// validate data type of operands
 			if (!operands.AreOfType<BooleanOperand>())
 			{
-				// The message reuses the logical operator text, with the symbol filled in.
-				return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.LogicalOperatorInvalidOperandType, Symbol));
+				// The message reuses the logical operator text, with the symbol and the operand's type
+				// filled in.
+				return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.LogicalOperatorInvalidOperandType, Symbol, operands.First().OperandType));
 			}
 			// get the element on stack
 			var arg = operands.Pop() as BooleanOperand;

@@ -37,7 +37,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
 			// validate data type of operands
 			if (!operands.AreOfType<DoubleOperand>())
 			{
-				return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.ArithmeticOperatorInvalidOperandType, Symbol));
+				return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.ArithmeticOperatorInvalidOperandType, Symbol, operands.First().OperandType, operands.Last().OperandType));
 			}
 			// get the element on stack
 			var arg = operands.Pop() as DoubleOperand;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operands;
 using Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators;
 using Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators.ComparisonOperators;
@@ -38,7 +39,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators.Compar
 		{
 			if (!operands.AreOfType<BooleanOperand>())
 			{
-				return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.ArithmeticOperatorInvalidOperandType, Symbol));
+				return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.ArithmeticOperatorInvalidOperandType, Symbol, operands.First().OperandType, operands.Last().OperandType));
 			}
 
 			var right = operands.Pop() as BooleanOperand;

@@ -211,8 +211,10 @@ namespace Brimerel.MIP.Platform.Common
 
         public static void ShowDebug2D(bool[][] array, IEnumerable<string> buffers)
         {
+            Console.WriteLine(FormatBoolArray(array));
             foreach (string arrayAsString in buffers)
             {
+                Console.WriteLine(arrayAsString);
             }
         }
     }

@@ -34,18 +34,24 @@ namespace Brimerel.MIP.Platform.Common
             Complex c2 = -27 * a * a * deltaRaw;
 
             Complex deltaC = Complex.Pow((c1 + Complex.Pow(c2, 0.5)) / 2, 1.0 / 3);
+            // Where the + sign cancels, as for x^3 - 1, the other sign of the square root is taken.
+            // Both give 0 only for a triple root, which is then -b / 3a.
+            if (deltaC == Complex.Zero)
+            {
+                deltaC = Complex.Pow((c1 - Complex.Pow(c2, 0.5)) / 2, 1.0 / 3);
+            }
 
             List<Complex> complexRoots = new List<Complex>(3);
 
             for (int i = 0; i < 3; i++)
             {
                 Complex rawDividend = realFactors[i] * deltaC;
-                Complex root = (-1.0 / (3 * a)) * (b + rawDividend + (c0 / rawDividend));
+                Complex root = (-1.0 / (3 * a)) * (b + rawDividend + (rawDividend == Complex.Zero ? Complex.Zero : c0 / rawDividend));
                 // If not real, but include complex roots is set to false, will not return complex root
-                if (root.Imaginary == 0)
+                if (Math.Abs(root.Imaginary) <= 1e-9 * Math.Max(1, Math.Abs(root.Real)))
                 {
-                    // Only an imaginary part of exactly zero counts as real here.
-                    complexRoots.Add(root);
+                    // An imaginary part within round-off of the complex arithmetic counts as real.
+                    complexRoots.Add(root.Real);
                 }
                 else if (includeComplexRoots)
                 {

@@ -24,10 +24,9 @@ namespace Brimerel.MIP.Platform.Common
 
         public static IList<Point2D> OrderByMovement(Snake.Movement movement, IList<Point2D> source)
         {
-            // Passing source.Count limits the walk to that many cells, not to that many hits.
-            // Sparse points placed late in the scan order can therefore be left out.
+            // The whole grid is walked, so every given point comes back in the movement's order.
             var array = Platform.Common.BoolArrayToHexMaskConverter.PointSequenceToBoolArray(source);
-            return OrderByMovement(movement, array, source.Count);
+            return OrderByMovement(movement, array);
         }
 
         public static IList<Point2D> OrderByMovement(Snake.Movement movement, bool[,] array, int numberOfPoints = 0)

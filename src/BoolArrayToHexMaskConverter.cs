@@ -179,7 +179,7 @@ namespace Brimerel.MIP.Platform.Common
                 BoolArrayToHexMaskConverter.CopyArray(detailsArray, Dx * point.X, Dy * point.Y, detailArray);
             }
 
-            return BoolArrayToHexMasks(detailsArray, maxBufferSize, out bufferOverFlow);
+            return BoolArrayToHexMasks(detailsArray, maxBufferSize, out bufferOverFlow, suppressLeadingZeros, truncateTrailingZeroMasks);
         }
 
         public static IEnumerable<string> BoolArrayToHexMasks(
@@ -195,7 +195,7 @@ namespace Brimerel.MIP.Platform.Common
         /// Encodes the grid as one string "start mask mask ...". Here start is one-based, so a grid
         /// with no set bit gives "0". Example: column masks 0, 3, 0, 1f, 0 give "2 3 0 1f".
         /// </summary>
-        public static string BoolArrayToHexMasks(bool[][] boolArray, uint maxBufferSize, out bool bufferOverflow, bool suppressLeadingZeros = true)
+        public static string BoolArrayToHexMasks(bool[][] boolArray, uint maxBufferSize, out bool bufferOverflow, bool suppressLeadingZeros = true, bool truncateTrailingZeroMasks = true)
         {
             bufferOverflow = false;
             int startMask = -1;
@@ -215,9 +215,9 @@ namespace Brimerel.MIP.Platform.Common
                 if (startMask != -1)
                 {
                     // Empty columns inside the range are kept as " 0". They are buffered, so empty
-                    // columns after the last set one are dropped.
+                    // columns after the last set one are dropped unless truncation is off.
                     string block = string.Format(" {0}", temp);
-                    if (found)
+                    if (found || !truncateTrailingZeroMasks)
                     {
                         cellBlock.Append(trailingZeros);
                         trailingZeros.Clear();

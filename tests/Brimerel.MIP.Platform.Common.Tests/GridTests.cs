@@ -84,6 +84,7 @@ namespace Brimerel.MIP.Platform.Common.Tests
             Assert.Equal(new[] { "2 1 2" }, BoolArrayToHexMaskConverter.BoolArrayToHexMasks(detail, 100, points, 2, 2));
             Assert.Equal(new[] { "0 4 8" }, BoolArrayToHexMaskConverter.BoolArrayToHexMasks(detail, 100, points, 2, 2, 1));
             Assert.Equal("3 1 2", BoolArrayToHexMaskConverter.PointSequenceToHexMasks(detail, 100, points, 2, 2, out bool overflow));
+            Assert.Equal("1 01 02 00 00", BoolArrayToHexMaskConverter.PointSequenceToHexMasks(detail, 100, new[] { new Point2D(0, 0) }, 2, 3, out overflow, false, false));
 
             var frame = new bool[,] { { false, true }, { true, false } };
             bool[][] combined = BoolArrayToHexMaskConverter.CombineArrays(frame, detail);
@@ -131,6 +132,7 @@ namespace Brimerel.MIP.Platform.Common.Tests
                 Snake.OrderByMovement(Snake.Movement.LeftRightTopDown, new[] { new Point2D(2, 2), new Point2D(0, 1) }));
             Assert.Equal(new[] { new Point2D(0, 2), new Point2D(1, 1), new Point2D(2, 0) },
                 Snake.OrderByMovement(Snake.Movement.TopDownLeftRight, new[] { new Point2D(2, 0), new Point2D(1, 1), new Point2D(0, 2) }));
+            Assert.Equal(new[] { new Point2D(1, 1) }, Snake.OrderByMovement(Snake.Movement.LeftRightTopDown, new[] { new Point2D(1, 1), new Point2D(1, 1) }));
         }
 
         [Fact]

@@ -11,8 +11,8 @@ namespace Brimerel.MIP.Platform.Common
         public const double MIP_EPSILON = 0.000001;
 
         /// <summary>
-        /// Gives the difference relative to the mean of both values; e.g. 9 and 11 give 2 / 10 *
-        /// 100 = 20.
+        /// Gives the difference relative to the mean of both magnitudes; e.g. 9 and 11 give 2 / 10
+        /// * 100 = 20.
         /// </summary>
         public static double GetDifferencePercent(double value1, double value2)
         {
@@ -28,7 +28,7 @@ namespace Brimerel.MIP.Platform.Common
             }
 
             double absoluteDifference = Math.Abs(value1 - value2);
-            double avg = (value1 + value2) / 2.0;
+            double avg = (Math.Abs(value1) + Math.Abs(value2)) / 2.0;
 
             return (100.0 * absoluteDifference) / avg;
         }

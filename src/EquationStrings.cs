@@ -23,6 +23,7 @@ namespace Brimerel.MIP.Platform.Common
             string xFunc = "x";     // Could be 1/x or log(x)
             string yFunc = "y";
             string numFormat;
+            bool firstTerm = true;  // Skipped zero coefficients do not count as the start
 
 
             // decimals sets significant digits, not decimal places. Negative gives G6, 0 gives
@@ -79,11 +80,11 @@ namespace Brimerel.MIP.Platform.Common
 
                     if (coefficients[i] < 0)     // Negative sign
                     {
-                        del = i == coefficients.Length - 1 ? "-" : "- ";    // Start of a polynomial equation doesn't need the space
+                        del = firstTerm ? "-" : "- ";    // Start of a polynomial equation doesn't need the space
                     }
                     else
                     {
-                        del = i == coefficients.Length - 1 ? string.Empty : "+ ";
+                        del = firstTerm ? string.Empty : "+ ";
                     }
 
                     constantStr = i == 0 ? string.Empty : xFunc;    // No x in the last element of the equation
@@ -95,6 +96,7 @@ namespace Brimerel.MIP.Platform.Common
                     // Every term ends with a space, so the result has a trailing space; e.g. {2,
                     // 0, -3} gives "y = -3x^2 + 2 ".
                     fDisplay += $"{del}{coefficientStr}{constantStr}{tailStr} ";
+                    firstTerm = false;
                 }
             }
 
@@ -111,7 +113,7 @@ namespace Brimerel.MIP.Platform.Common
             // Clears all data
             coeffDict.Clear();
 
-            int alphabetCntr = 0;
+            int alphabetCntr = 0;   // Also tells whether a term has been written
             string del;
             string constantStr;
             string tailStr;
@@ -154,7 +156,7 @@ namespace Brimerel.MIP.Platform.Common
                     // Signs stay inside the dictionary values, so every term after the first is
                     // joined with "+ "; e.g. {2, 0, -3} gives "y = ax^2 + b " with a = "-3" and b
                     // = "2".
-                    del = i == coefficients.Length - 1 ? string.Empty : "+ ";   // Start of a polynomial equation doesn't need the plus
+                    del = alphabetCntr == 0 ? string.Empty : "+ ";   // Start of a polynomial equation doesn't need the plus
                     constantStr = i == 0 ? string.Empty : xFunc;                // No x in the last element of the equation
 
                     if (i > 1)
@@ -242,7 +244,7 @@ namespace Brimerel.MIP.Platform.Common
             {
                 if (xTransformation == 2)
                 {
-                    return $"{yFunc} = {c3} + ( ({c0} - {c3}) / (( 1 + ((1/{xFunc})/{c2})^{c1}))^{c4} )";
+                    return $"{yFunc} = {c3} + ( ({c0} - {c3}) / (( 1 + (({xFunc})/{c2})^{c1}))^{c4} )";
                 }
                 if (coefficients[3] > 0)
                 {
@@ -318,7 +320,7 @@ namespace Brimerel.MIP.Platform.Common
             {
                 if (xTransformation == 2)
                 {
-                    return $"{yFunc} = {A} + ( ({B} - {A}) / (( 1 + ((1/{xFunc})/{C})^{D}))^{E} )";
+                    return $"{yFunc} = {A} + ( ({B} - {A}) / (( 1 + (({xFunc})/{C})^{D}))^{E} )";
                 }
                 if (coefficients[3] > 0)
                 {

@@ -101,8 +101,8 @@ namespace Brimerel.MIP.Platform.Common
                             realX = fEach + min;
                         }
 
-                        // within plot range?
-                        if (realX >= min && realX <= max)
+                        // within plot range? (min == max has counted it above)
+                        if (min != max && realX >= min && realX <= max)
                         {
                             numExtrema++;
                         }

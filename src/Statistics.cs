@@ -49,7 +49,6 @@ namespace Brimerel.MIP.Platform.Common
 
             for (int i = 0; i < values1.Length; i++)
             {
-                // SquareSum(values) passes the same list twice, so it always returns 0.
                 result += (values1[i] - values2[i]) * (values1[i] - values2[i]);
             }
 
@@ -79,7 +78,8 @@ namespace Brimerel.MIP.Platform.Common
 
         public static double SquareSum(List<double> values)
         {
-            return SquareSum(values, values);
+            // The difference to zero of each value, so this is the sum of the squared values.
+            return SquareSum(values.ToArray(), new double[values.Count]);
         }
 
         public static double StandardDeviation(List<double> values)

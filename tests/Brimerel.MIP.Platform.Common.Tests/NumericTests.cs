@@ -41,6 +41,7 @@ namespace Brimerel.MIP.Platform.Common.Tests
             Assert.Equal("y = -4 + ( (1 - (-4)) / ( 1 + (x/3)^2) )", EquationStrings.GetLogisticEquationString(new double[] { 1, 2, 3, -4 }));
             Assert.Equal("y = 4 + ( (1 - 4) / ( 1 + (((1/x))/3)^2) )", EquationStrings.GetLogisticEquationString(new double[] { 1, 2, 3, 4 }, 2));
             Assert.Equal("lg(y) = 4 + ( (1 - 4) / (( 1 + (lg(x)/3.3)^2))^5 )", EquationStrings.GetLogisticEquationString(new[] { 1, 2, 3.33, 4, 5 }, 1, 1, 2));
+            Assert.Equal("y = 4 + ( (1 - 4) / (( 1 + (((1/x))/3)^2))^5 )", EquationStrings.GetLogisticEquationString(new double[] { 1, 2, 3, 4, 5 }, 2));
             Assert.Equal(string.Empty, EquationStrings.GetLogisticEquationString(new double[] { 1, 2, 3, 4, 5, 6 }));
 
             var coefficients = new Dictionary<string, string>();
@@ -48,6 +49,7 @@ namespace Brimerel.MIP.Platform.Common.Tests
             Assert.Equal(new Dictionary<string, string> { { "a", "4" }, { "b", "1" }, { "c", "3" }, { "d", "2" } }, coefficients);
             Assert.Equal("y = a + ( (b - (a)) / (( 1 + (x/c)^d))^e )", EquationStrings.GetGenericLogisticEquationString(new double[] { 1, 2, 3, -4, 5 }, coefficients));
             Assert.Equal("5", coefficients["e"]);
+            Assert.Equal("y = a + ( (b - a) / (( 1 + (((1/x))/c)^d))^e )", EquationStrings.GetGenericLogisticEquationString(new double[] { 1, 2, 3, 4, 5 }, coefficients, 2));
         }
     }
 
@@ -66,7 +68,7 @@ namespace Brimerel.MIP.Platform.Common.Tests
             Assert.Equal(8, Statistics.ComputeTotalSumOfSquares(Values));
             Assert.Equal(0, Statistics.ComputeTotalSumOfSquares(new double[0]));
             Assert.Equal(5, Statistics.SquareSum(new double[] { 1, 2 }, new double[] { 2, 4 }));
-            Assert.Equal(0, Statistics.SquareSum(new List<double>(Values)));
+            Assert.Equal(56, Statistics.SquareSum(new List<double>(Values)));
         }
 
         [Fact]
@@ -107,7 +109,8 @@ namespace Brimerel.MIP.Platform.Common.Tests
             Assert.Equal(1200m, 1234.5m.GetRoundedValue(2, CalculatedDataNumberFormatType.SignificantDigits));
 
             Assert.Null(((decimal?)null).GetRoundedValue(2, CalculatedDataNumberFormatType.Decimals));
-            Assert.Equal(2m, ((decimal?)2.5m).GetRoundedValue(0, CalculatedDataNumberFormatType.Decimals));
+            Assert.Equal(3m, ((decimal?)2.5m).GetRoundedValue(0, CalculatedDataNumberFormatType.Decimals));
+            Assert.Equal(0.0012m, ((decimal?)0.001234m).GetRoundedValue(2, CalculatedDataNumberFormatType.Decimals));
             Assert.Equal(0.0012m, ((decimal?)0.001234m).GetRoundedValue(2, CalculatedDataNumberFormatType.SignificantDigits));
         }
     }
@@ -133,6 +136,8 @@ namespace Brimerel.MIP.Platform.Common.Tests
         public void GivesTheDifferenceInPercentOfTheMean()
         {
             Assert.Equal(20, Comparisons.GetDifferencePercent(9, 11));
+            Assert.Equal(20, Comparisons.GetDifferencePercent(-9, -11));
+            Assert.Equal(200, Comparisons.GetDifferencePercent(1, -1));
             Assert.Equal(0, Comparisons.GetDifferencePercent(0, 0));
             Assert.True(double.IsNaN(Comparisons.GetDifferencePercent(double.NaN, 1)));
         }

@@ -116,9 +116,8 @@ namespace Brimerel.MIP.Reader.Domain
                     value = value.Value.RoundToSignificantDigits(numberFormat);
                     break;
                 case CalculatedDataNumberFormatType.Decimals:
-                    // Uses default to-even midpoint rounding and has no below-one switch, unlike
-                    // the non-nullable decimal overload.
-                    value = Math.Round(value.Value, numberFormat);
+                    // Rounds as the non-nullable decimal overload does.
+                    value = value.Value.GetRoundedValue(numberFormat, numberFormatType);
                     break;
             }
             return value;

@@ -68,18 +68,19 @@ namespace Brimerel.MIP.Platform.Common
             T result = default(T);
             if (_stack.IsEmpty == false)
             {
-                // Another thread can empty the stack between the IsEmpty check and TryPop, which
-                // then throws here instead of falling back to the queue.
+                // Another thread can empty the stack between the IsEmpty check and TryPop; the
+                // queue is tried then.
                 if (_stack.TryPop(out result) == false)
                 {
-                    throw new Exception("Could not pop from stack");
+                    _queue.TryDequeue(out result);
                 }
             }
             else if (_queue.IsEmpty == false)
             {
                 if (_queue.TryDequeue(out result) == false)
                 {
-                    throw new Exception("Could not deque");
+                    // Another thread took the last item first; nothing is left.
+                    result = default(T);
                 }
             }
             return result;

@@ -14,10 +14,13 @@ namespace Brimerel.MIP.Platform.Common
         /// </summary>
         public static int ProcessorCount()
         {
-            var searcher = new ManagementObjectSearcher("Select * from Win32_ComputerSystem");
-            foreach (var item in searcher.Get())
+            using (var searcher = new ManagementObjectSearcher("Select * from Win32_ComputerSystem"))
+            using (var items = searcher.Get())
             {
-                return int.Parse(item["NumberOfProcessors"].ToString());
+                foreach (var item in items)
+                {
+                    return int.Parse(item["NumberOfProcessors"].ToString());
+                }
             }
 
             return 0;
@@ -30,10 +33,13 @@ namespace Brimerel.MIP.Platform.Common
         public static int CoreCount()
         {
             int cores = 0;
-            var searcher = new ManagementObjectSearcher("Select * from Win32_Processor");
-            foreach (var item in searcher.Get())
+            using (var searcher = new ManagementObjectSearcher("Select * from Win32_Processor"))
+            using (var items = searcher.Get())
             {
-                cores += int.Parse(item["NumberOfCores"].ToString());
+                foreach (var item in items)
+                {
+                    cores += int.Parse(item["NumberOfCores"].ToString());
+                }
             }
 
             return cores;

@@ -67,30 +67,38 @@ namespace Brimerel.MIP.Platform.Common
             try
             {
                 // Any failure, including a malformed address or a missing attachment file, is
-                // reported as false instead of being thrown.
-                MailMessage mailMessage = new MailMessage();
-                mailMessage.From = new MailAddress(emailSenderAddress, "SkanIt");
-                mailMessage.To.Add(new MailAddress(address));
-                mailMessage.Subject = subject;
-                mailMessage.Body = body;
-                mailMessage.IsBodyHtml = false;
-                if (!string.IsNullOrEmpty(attachment))
+                // reported as false instead of being thrown. Disposing the attachments releases
+                // the attached file whether or not sending succeeded; Mono's MailMessage.Dispose
+                // leaves them open.
+                using (MailMessage mailMessage = new MailMessage())
+                using (mailMessage.Attachments)
                 {
-                    Attachment attachmentFile = new Attachment(attachment);
-                    mailMessage.Attachments.Add(attachmentFile);
-                }
+                    mailMessage.From = new MailAddress(emailSenderAddress, "SkanIt");
+                    mailMessage.To.Add(new MailAddress(address));
+                    mailMessage.Subject = subject;
+                    mailMessage.Body = body;
+                    mailMessage.IsBodyHtml = false;
+                    if (!string.IsNullOrEmpty(attachment))
+                    {
+                        Attachment attachmentFile = new Attachment(attachment);
+                        mailMessage.Attachments.Add(attachmentFile);
+                    }
 
-                // No port, credentials or SSL are set here, so SmtpClient defaults and application
-                // configuration apply.
-                SmtpClient smtp = new SmtpClient(server);
-                await smtp.SendMailAsync(mailMessage);
-                // Disposing the attachments releases the attached file once sending has finished.
-                if (mailMessage.Attachments.Count > 0)
-                {
-                    mailMessage.Attachments.Dispose();
-                }
+                    // No port, credentials or SSL are set here, so SmtpClient defaults and
+                    // application configuration apply.
+                    using (SmtpClient smtp = new SmtpClient(server))
+                    {
+                        await smtp.SendMailAsync(mailMessage);
+                    }
+                    // Disposing the attachments releases the attached file once sending has
+                    // finished.
+                    if (mailMessage.Attachments.Count > 0)
+                    {
+                        mailMessage.Attachments.Dispose();
+                    }
 
-                return true;
+                    return true;
+                }
             }
             catch
             {
@@ -102,21 +110,26 @@ namespace Brimerel.MIP.Platform.Common
         {
             try
             {
-                MailMessage mailMessage = new MailMessage();
-                mailMessage.From = new MailAddress(emailSenderAddress, "SkanIt");
-                mailMessage.To.Add(new MailAddress(address));
-                mailMessage.Subject = subject;
-                mailMessage.Body = body;
-                mailMessage.IsBodyHtml = false;
-                if (!string.IsNullOrEmpty(attachment))
+                using (MailMessage mailMessage = new MailMessage())
+                using (mailMessage.Attachments)
                 {
-                    Attachment attachmentFile = new Attachment(attachment);
-                    mailMessage.Attachments.Add(attachmentFile);
-                }
+                    mailMessage.From = new MailAddress(emailSenderAddress, "SkanIt");
+                    mailMessage.To.Add(new MailAddress(address));
+                    mailMessage.Subject = subject;
+                    mailMessage.Body = body;
+                    mailMessage.IsBodyHtml = false;
+                    if (!string.IsNullOrEmpty(attachment))
+                    {
+                        Attachment attachmentFile = new Attachment(attachment);
+                        mailMessage.Attachments.Add(attachmentFile);
+                    }
 
-                SmtpClient smtp = new SmtpClient(server);
-                smtp.Send(mailMessage);
-                return true;
+                    using (SmtpClient smtp = new SmtpClient(server))
+                    {
+                        smtp.Send(mailMessage);
+                    }
+                    return true;
+                }
             }
             catch
             {

@@ -29,12 +29,12 @@ namespace Brimerel.MIP.Platform.Common
             if (key != null && name != null)
             {
                 var result = key.GetValue(name);
-                // The key is closed only on this path; a non-null key with a null name is not
-                // closed.
                 key.Close();
                 key.Dispose();
                 return result;
             }
+            // A key opened for a null name is closed as well.
+            key?.Dispose();
             return null;
         }
 
@@ -68,6 +68,7 @@ namespace Brimerel.MIP.Platform.Common
                 key.Dispose();
                 return result;
             }
+            key?.Dispose();
             return null;
         }
 
@@ -86,24 +87,25 @@ namespace Brimerel.MIP.Platform.Common
         public string ReadLocalMachineStringKeyValueWin32RegistryHive(string keyPath, string name)
         {
             // This opens the 32-bit registry view, so on a 64-bit system it reads the WOW6432Node
-            // location.
-            var localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-            RegistryKey key = (localMachine).OpenSubKey(keyPath);
-
-            if (key != null && name != null)
+            // location. Both keys are disposed on every path.
+            using (var localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+            using (RegistryKey key = keyPath == null ? null : (localMachine).OpenSubKey(keyPath))
             {
-                var namesAll = key.GetValueNames();
-
-                if (namesAll != null)
+                if (key != null && name != null)
                 {
-                    // Checking the value names first separates a missing value from one that
-                    // exists.
-                    if(namesAll.Contains(name))
-                        return (string)key.GetValue(name);
-                    return null;
+                    var namesAll = key.GetValueNames();
+
+                    if (namesAll != null)
+                    {
+                        // Checking the value names first separates a missing value from one that
+                        // exists.
+                        if(namesAll.Contains(name))
+                            return (string)key.GetValue(name);
+                        return null;
+                    }
                 }
+                return null;
             }
-            return null;
         }
 
         /// <summary>
@@ -150,9 +152,9 @@ namespace Brimerel.MIP.Platform.Common
                 {
                     try
                     {
-                        // CreateSubKey creates any missing parents in the path. The key is then
-                        // reopened for writing, not taken from the return value.
-                        Registry.LocalMachine.CreateSubKey(keyPath);
+                        // CreateSubKey creates any missing parents in the path. The key it returns
+                        // is closed, and the key is then reopened for writing.
+                        Registry.LocalMachine.CreateSubKey(keyPath)?.Close();
                     }
                     catch
                     {
@@ -164,21 +166,25 @@ namespace Brimerel.MIP.Platform.Common
             else
                 return false;
 
-            if (key != null && name != null)
+            // The key is disposed on every path, also when SetValue throws.
+            using (key)
             {
-                // Unlike the open and create steps, SetValue is not wrapped in a try, so a type
-                // that does not match kind throws to the caller.
-                key.SetValue(name, value, kind);
-                key.Close();
-                key.Dispose();
-                return true;
-            }
-            else
-                if(key == null)
+                if (key != null && name != null)
                 {
-                    Console.WriteLine("the key is null!");
+                    // Unlike the open and create steps, SetValue is not wrapped in a try, so a
+                    // type that does not match kind throws to the caller.
+                    key.SetValue(name, value, kind);
+                    key.Close();
+                    key.Dispose();
+                    return true;
                 }
-            return false;
+                else
+                    if(key == null)
+                    {
+                        Console.WriteLine("the key is null!");
+                    }
+                return false;
+            }
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace System.Management
     /// Runs a WMI query. Win32_ComputerSystem gives one row with NumberOfProcessors, the count of
     /// physical packages; Win32_Processor gives one row per package with its NumberOfCores.
     /// </summary>
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly string _queryString;
 
@@ -48,12 +48,19 @@ namespace System.Management
 
             return new ManagementObjectCollection(rows);
         }
+
+        /// <summary>
+        /// Nothing is held between queries, so there is nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
     /// <summary>
     /// The rows of a query.
     /// </summary>
-    public class ManagementObjectCollection : IEnumerable<ManagementBaseObject>
+    public class ManagementObjectCollection : IEnumerable<ManagementBaseObject>, IDisposable
     {
         private readonly IList<ManagementBaseObject> _rows;
 
@@ -70,6 +77,10 @@ namespace System.Management
         IEnumerator IEnumerable.GetEnumerator()
         {
             return GetEnumerator();
+        }
+
+        public void Dispose()
+        {
         }
     }
 

@@ -114,6 +114,17 @@ namespace Brimerel.MIP.Platform.Common.Tests
             Assert.Contains("All plates read.", message);
             Assert.Contains("plate report.txt", message);
             Assert.Contains(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("A1 0.125")), message);
+            AssertReleased(attachment);
+        }
+
+        /// <summary>
+        /// Mono refuses an exclusive open while the mail still holds the file.
+        /// </summary>
+        private static void AssertReleased(string attachment)
+        {
+            using (File.Open(attachment, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+            }
             File.Delete(attachment);
         }
 
@@ -133,6 +144,12 @@ namespace Brimerel.MIP.Platform.Common.Tests
             Assert.False(MailSender.SendMail("127.0.0.1", "not an address", "reader@example.com", "Bad", "Body"));
             Assert.False(await MailSender.SendMailAsync("127.0.0.1", "lab@example.com", "reader@", "Bad", "Body"));
             Assert.False(MailSender.SendMail("127.0.0.1", "lab@example.com", "reader@example.com", "Bad", "Body", "/no/such/attachment"));
+
+            // No server listens on 127.0.0.2.
+            string attachment = Path.Combine(Path.GetTempPath(), "unsent report.txt");
+            File.WriteAllText(attachment, "A1 0.125");
+            Assert.False(await MailSender.SendMailAsync("127.0.0.2", "lab@example.com", "reader@example.com", "Unsent", "Body", attachment));
+            AssertReleased(attachment);
         }
 
         [Fact]

@@ -84,7 +84,7 @@ namespace Brimerel.MIP.Platform.Common
             // Locals of a struct must have every field assigned before use, which is why both Re
             // and Im are set before z is returned.
             SkanItComplex z; // calling z for colonsistecy with standard math equations - all others should be c, number rule
-            z.Re = (double) f;
+            z.Re = f;
             z.Im = 0;
 
             return z;
@@ -99,7 +99,7 @@ namespace Brimerel.MIP.Platform.Common
         {
             // The imaginary part is dropped silently, so (3, 4) converts to 3 and not to its
             // modulus 5.
-            return (double) c.Re;
+            return c.Re;
         }
 
         #endregion
@@ -167,7 +167,7 @@ namespace Brimerel.MIP.Platform.Common
         /// <returns></returns>
         public static SkanItComplex operator +(SkanItComplex a, double f)
         {
-            a.Re = (double) (a.Re + f);
+            a.Re = a.Re + f;
             return a;
         }
 
@@ -179,7 +179,7 @@ namespace Brimerel.MIP.Platform.Common
         /// <returns></returns>
         public static SkanItComplex operator +(double f, SkanItComplex a)
         {
-            a.Re = (double)(a.Re + f);
+            a.Re = a.Re + f;
             return a;
         }
 
@@ -202,7 +202,7 @@ namespace Brimerel.MIP.Platform.Common
         /// <returns></returns>
         public static SkanItComplex operator -(SkanItComplex a, double f)
         {
-            a.Re = (double)(a.Re - f);
+            a.Re = a.Re - f;
             return a;
         }
 
@@ -215,7 +215,7 @@ namespace Brimerel.MIP.Platform.Common
         {
             // Subtracting from a real flips the sign of the imaginary part as well: 5 - (2, 3)
             // gives (3, -3).
-            a.Re = (double)(f - a.Re);
+            a.Re = f - a.Re;
             a.Im = -a.Im;
             return a;
         }
@@ -241,8 +241,8 @@ namespace Brimerel.MIP.Platform.Common
         /// <returns></returns>
         public static SkanItComplex operator *(SkanItComplex a, double f)
         {
-            a.Re = (double)(a.Re * f);
-            a.Im = (double)(a.Im * f);
+            a.Re = a.Re * f;
+            a.Im = a.Im * f;
             return a;
         }
 
@@ -254,8 +254,8 @@ namespace Brimerel.MIP.Platform.Common
         /// <returns></returns>
         public static SkanItComplex operator *(double f, SkanItComplex a)
         {
-            a.Re = (double)(a.Re * f);
-            a.Im = (double)(a.Im * f);
+            a.Re = a.Re * f;
+            a.Im = a.Im * f;
             return a;
         }
 
@@ -276,8 +276,8 @@ namespace Brimerel.MIP.Platform.Common
 
             // (a + cj)(b + dj) = (ab - cd) + (ad + cb)j; for example (1, 2) * (3, 4) gives (-5,
             // 10).
-            a.Re = (double) ((ia * ib - ic * id));
-            a.Im = (double)((ia * id + ic * ib));
+            a.Re = ia * ib - ic * id;
+            a.Im = ia * id + ic * ib;
             return a;
         }
 
@@ -293,8 +293,8 @@ namespace Brimerel.MIP.Platform.Common
             if (f == 0) {
                 throw new System.DivideByZeroException();
             }
-            a.Re = (double)(a.Re / f);
-            a.Im = (double)(a.Im / f);
+            a.Re = a.Re / f;
+            a.Im = a.Im / f;
             return a;
         }
 
@@ -313,7 +313,7 @@ namespace Brimerel.MIP.Platform.Common
 
             // This is the squared modulus of b. Dividing by it multiplies by the conjugate of b;
             // for example (1, 2) / (3, 4) gives (11/25, 2/25), that is (0.44, 0.08).
-            double denominator = (double) ((ib * ib + id * id));
+            double denominator = ib * ib + id * id;
 
             // Only the exact zero complex divisor throws. An underflowing denominator from very
             // small components still gives infinities or NaN.
@@ -322,8 +322,8 @@ namespace Brimerel.MIP.Platform.Common
                 throw new System.DivideByZeroException();
             }
 
-            a.Re = (double)((ia * ib + ic * id) / denominator);
-            a.Im = (double)((ic * ib - ia * id) / denominator);
+            a.Re = (ia * ib + ic * id) / denominator;
+            a.Im = (ic * ib - ia * id) / denominator;
             return a;
         }
 
@@ -477,7 +477,7 @@ namespace Brimerel.MIP.Platform.Common
         public double GetArgument()
         {
             // Math.Atan2 returns a value in (-pi, pi], and (0, 0) gives 0.
-            return (double) Math.Atan2(Im, Re);
+            return Math.Atan2(Im, Re);
         }
 
         /// <summary>

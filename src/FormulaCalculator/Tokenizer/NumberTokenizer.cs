@@ -44,11 +44,11 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokenizer
             double number;
             // The invariant culture means "1.5" parses the same under every locale and "1,5"
             // fails.
-            var b = double.TryParse(symbol, styles, CultureInfo.InvariantCulture, out number);
+            var parsed = double.TryParse(symbol, styles, CultureInfo.InvariantCulture, out number);
 
-            token = !b ? default(T) : CreateNumberOperand(number, symbol);
+            token = !parsed ? default(T) : CreateNumberOperand(number, symbol);
 
-			return b;
+			return parsed;
         }
 
 	    /// <summary>

@@ -44,9 +44,9 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
 				return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.LogicalOperatorInvalidOperandType, Symbol, operands.First(x => !(x is BooleanOperand)).OperandType));
 			}
 
-			var right = operands.Pop() as BooleanOperand;
 			var left = operands.Pop() as BooleanOperand;
-			return Evaluate(right, left);
+			var right = operands.Pop() as BooleanOperand;
+			return Evaluate(left, right);
 		}
 
 		#endregion
@@ -64,7 +64,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
 			}
 
 			// operator should have evaluator 
-			var opr = Evaluators.GetLogicalEvaluator(OperatorType);
+			var evaluator = Evaluators.GetLogicalEvaluator(OperatorType);
 
 			// Evaluate and return boolean operand
 			var result = new BooleanOperand();
@@ -78,7 +78,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
 			}
 
 			// The result is written element by element into result.Array.
-			Evaluation.BinaryEvaluationUtilities.Evaluate(opr, left.Array, right.Array, result.Array);
+			Evaluation.BinaryEvaluationUtilities.Evaluate(evaluator, left.Array, right.Array, result.Array);
 
 			return result;
 		}
@@ -90,12 +90,12 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators
 		private bool ValidateOperands(BooleanOperand left, BooleanOperand right, ref BooleanOperand result)
 		{
 			string message;
-			bool b = Evaluation.BinaryEvaluationUtilities.CheckDimensions(this, left, right, out message);
-			if (!b)
+			bool valid = Evaluation.BinaryEvaluationUtilities.CheckDimensions(this, left, right, out message);
+			if (!valid)
 			{
 				result.Error = message;
 			}
-			return b;
+			return valid;
 		}
 
     }

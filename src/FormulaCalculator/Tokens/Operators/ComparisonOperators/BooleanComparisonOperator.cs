@@ -42,10 +42,10 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators.Compar
 				return Operand.ErrorOperand(string.Format(Resources.FormulaCalculator.ArithmeticOperatorInvalidOperandType, Symbol, operands.First().OperandType, operands.Last().OperandType));
 			}
 
-			var right = operands.Pop() as BooleanOperand;
 			var left = operands.Pop() as BooleanOperand;
+			var right = operands.Pop() as BooleanOperand;
 
-			return Evaluate(right, left);
+			return Evaluate(left, right);
 		}
 
 		#endregion
@@ -65,7 +65,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators.Compar
 			}
 
 			// operator should have evaluator 
-			var opr = Evaluators.GetBooleanComparisonEvaluator(OperatorType);
+			var evaluator = Evaluators.GetBooleanComparisonEvaluator(OperatorType);
 
 			// Evaluate and return boolean operand
 			var result = new BooleanOperand();
@@ -79,7 +79,7 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators.Compar
 			}
 
 			// Fills result.Array element by element from the two input lists.
-			Evaluation.BinaryEvaluationUtilities.Evaluate(opr, left.Array, right.Array, result.Array);
+			Evaluation.BinaryEvaluationUtilities.Evaluate(evaluator, left.Array, right.Array, result.Array);
 
 			return result;
 		}
@@ -90,12 +90,12 @@ namespace Brimerel.MIP.Platform.Common.FormulaCalculator.Tokens.Operators.Compar
 		private bool ValidateOperands(BooleanOperand left, BooleanOperand right, ref BooleanOperand result)
 		{
 			string message;
-			bool b = Evaluation.BinaryEvaluationUtilities.CheckDimensions(this, left, right, out message);
-			if (!b)
+			bool valid = Evaluation.BinaryEvaluationUtilities.CheckDimensions(this, left, right, out message);
+			if (!valid)
 			{
 				result.Error = message;
 			}
-			return b;
+			return valid;
 		}
 		#endregion
 	}

@@ -23,11 +23,11 @@ namespace Brimerel.MIP.Platform.Common
             string result;
             using (MemoryStream stream = new MemoryStream(bytes))
             using (var decompressionStream = new GZipStream(stream, CompressionMode.Decompress))
-            using (var visualized = new MemoryStream())
+            using (var decompressed = new MemoryStream())
             {
-                decompressionStream.CopyTo(visualized);
+                decompressionStream.CopyTo(decompressed);
 
-                result = Encoding.UTF8.GetString(visualized.ToArray());
+                result = Encoding.UTF8.GetString(decompressed.ToArray());
             }
             return result;
         }
@@ -156,14 +156,14 @@ namespace Brimerel.MIP.Platform.Common
             var zipEntries = zipFile.Entries;
             foreach (var entry in zipEntries)
             {
-                string target1 = Path.GetFullPath(Path.Combine(target, entry.FileName));
+                string entryPath = Path.GetFullPath(Path.Combine(target, entry.FileName));
                 // Entries whose names resolve outside the target folder (for example through "..")
                 // are skipped rather than extracted.
-                if (!target1.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+                if (!entryPath.StartsWith(root, StringComparison.OrdinalIgnoreCase))
                 {
                     continue;
                 }
-                entry.Extract(target1);
+                entry.Extract(entryPath);
             }
             return target;
         }
@@ -181,9 +181,9 @@ namespace Brimerel.MIP.Platform.Common
             // disk; the folder is deleted once the encoding is chosen.
             string target = ExtractFiles(path);
 
-            StreamReader s = new StreamReader(h0, GetEncoding(Path.Combine(target, "h0")));
+            StreamReader reader = new StreamReader(h0, GetEncoding(Path.Combine(target, "h0")));
             Directory.Delete(target, true);
-            return s;
+            return reader;
         }
 
         /// <summary>
@@ -219,13 +219,12 @@ namespace Brimerel.MIP.Platform.Common
             zipFile.Open(path);
 
             var ms = new MemoryStream();
-            using (Stream h0 = zipFile.Entries[fileName].OpenReader())
+            using (Stream entryStream = zipFile.Entries[fileName].OpenReader())
             {
                 var bufferAll = new byte[1000];
                 while (true)
                 {
-                    int n;
-                    n = h0.Read(bufferAll, 0, bufferAll.Length);
+                    int n = entryStream.Read(bufferAll, 0, bufferAll.Length);
                     if (n == 0)
                         break;
                     ms.Write(bufferAll, 0, n);
@@ -242,19 +241,19 @@ namespace Brimerel.MIP.Platform.Common
         {
             original.Position = 0;
             //Copies uncompressed data to outer stream
-            using (var deflateStream = new GZipStream(original, CompressionMode.Decompress, true))
+            using (var gzipStream = new GZipStream(original, CompressionMode.Decompress, true))
             {
-                var temp = new MemoryStream();
+                var decompressed = new MemoryStream();
                 try
                 {
                     byte[] bytes = new byte[4096];
                     int n;
-                    while ((n = deflateStream.Read(bytes, 0, bytes.Length)) != 0)
+                    while ((n = gzipStream.Read(bytes, 0, bytes.Length)) != 0)
                     {
-                        temp.Write(bytes, 0, n);
+                        decompressed.Write(bytes, 0, n);
                     }
                     // Rewound so the caller reads the decompressed data from the start.
-                    temp.Position = 0;
+                    decompressed.Position = 0;
                 }
                 catch (Exception e) when (e is InvalidDataException || e is IOException)
                 {
@@ -273,7 +272,7 @@ namespace Brimerel.MIP.Platform.Common
                 {
                     throw;
                 }
-                return temp;
+                return decompressed;
             }
         }
 

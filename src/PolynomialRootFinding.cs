@@ -223,33 +223,33 @@ namespace Brimerel.MIP.Platform.Common
             {
                 // Each pass finds one root of the deflated polynomial of degree j and then divides
                 // it out.
-                SkanItComplex Numerator, Denominator;
+                SkanItComplex root, carry;
 
-                Numerator.Re = 0.0;   /* 'Numerator' is the estimated root, initialized to x=0, as Laguerre's method performs best when it starts close to the root. */
-                Numerator.Im = 0.0;
+                root.Re = 0.0;   /* The estimated root, initialized to x=0, as Laguerre's method performs best when it starts close to the root. */
+                root.Im = 0.0;
                 m = 0;
 
-                // Into Laguerre method with the estimate "Numerator", and number of iterations
-                Laguer(cDivideResults, j, ref Numerator, ref m);
+                // Into Laguerre method with the estimate "root", and number of iterations
+                Laguer(cDivideResults, j, ref root, ref m);
 
                 // Imaginary parts within 2 * fEpss of the real part's magnitude are treated as
                 // round-off; e.g. Re = 1000 tolerates |Im| up to 0.004.
-                if (Math.Abs(Numerator.Im) <= 2.0 * fEpss * Math.Abs(Numerator.Re))
+                if (Math.Abs(root.Im) <= 2.0 * fEpss * Math.Abs(root.Re))
                 {
-                    Numerator.Im = 0.0;     // Clamp imaginary values if close to 0
+                    root.Im = 0.0;     // Clamp imaginary values if close to 0
                 }
 
-                cRoots[j] = Numerator;  // Put root into cRoots
+                cRoots[j] = root;  // Put root into cRoots
                 // Synthetic division by (x - root) shifts the coefficients down one degree, so the
                 // next pass solves a polynomial of degree j - 1.
-                Denominator = cDivideResults[j];
+                carry = cDivideResults[j];
 
                 // Divide the found root out of the polynomial
                 for (int k = j - 1; k >= 0; k--)
                 {
                     SkanItComplex Temp = cDivideResults[k];
-                    cDivideResults[k] = Denominator;
-                    Denominator = Numerator * Denominator + Temp;
+                    cDivideResults[k] = carry;
+                    carry = root * carry + Temp;
                 }
             }
 
@@ -340,8 +340,8 @@ namespace Brimerel.MIP.Platform.Common
             double fEpsf = 0.0000001;       // Desired root precision (also the rounding error)
             int nIter, j;
             double Abs, Abx2, Dum, Dum2;    // Error bound, |x|, |g + z|, |g - z|
-            SkanItComplex Sq, fzInverse;
-            int iMaxIterations = 10;
+            SkanItComplex Sq, z;
+            int iCycleBreakInterval = 10;
 
             SkanItComplex dx, x1, b, d, f, g, sq1, sq2;
             SkanItComplex fMid;
@@ -388,10 +388,10 @@ namespace Brimerel.MIP.Platform.Common
                 g = f / b;
                 Sq = g * g;
                 fMid = Sq - d / b * 2.0;
-                fzInverse = SkanItComplex.Sqrt((m - 1.0) * (m * fMid - Sq));
+                z = SkanItComplex.Sqrt((m - 1.0) * (m * fMid - Sq));
 
-                sq1 = g + fzInverse;
-                sq2 = g - fzInverse;
+                sq1 = g + z;
+                sq2 = g - z;
 
                 Dum = SkanItComplex.CAbs(sq1);
                 Dum2 = SkanItComplex.CAbs(sq2);
@@ -447,13 +447,13 @@ namespace Brimerel.MIP.Platform.Common
 
                 // Every tenth iteration takes only a fraction of the step (0.5 at iteration 10,
                 // 0.25 at 20) to break cycles between points.
-                if (nIter % iMaxIterations != 0)
+                if (nIter % iCycleBreakInterval != 0)
                 {
                     x = fMid;
                 }
                 else
                 {
-                    x = x - frac[nIter / iMaxIterations] * x1;
+                    x = x - frac[nIter / iCycleBreakInterval] * x1;
                 }
             }
         }

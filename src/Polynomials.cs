@@ -86,9 +86,6 @@ namespace Brimerel.MIP.Platform.Common
                     // only care about minimum or maximum value, not the case of inflection point with horizontal slope
                     if (d2Val != 0)
                     {
-                        // y value
-                        double result = EvaluatePolynomial(coeffs, fEach);
-
                         if (min == max)
                         {
                             numExtrema++;

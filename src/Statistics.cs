@@ -27,11 +27,9 @@ namespace Brimerel.MIP.Platform.Common
             }
             average /= values.Length;
 
-            // Large finite values can still add up to infinity; in that case NaN is returned, and
-            // the values.Average call has no effect on the result.
+            // Large finite values can still add up to infinity; in that case NaN is returned.
             if (Double.IsInfinity(average))
             {
-                average = values.Average();
                 return Double.NaN;
             }
             return average;
@@ -84,9 +82,7 @@ namespace Brimerel.MIP.Platform.Common
 
         public static double StandardDeviation(List<double> values)
         {
-            double result = Double.NaN;
-
-            result = Variance(values);
+            double result = Variance(values);
 
             if (result < 0 || Double.IsNaN(result))
                 return Double.NaN;
@@ -116,7 +112,7 @@ namespace Brimerel.MIP.Platform.Common
             if (values == null || values.Count() <= 1)
                 return Double.NaN;
 
-            double mean = Average(values.ToArray());
+            double mean = Average(values);
             if(Double.IsNaN(mean))
                 return Double.NaN;
 

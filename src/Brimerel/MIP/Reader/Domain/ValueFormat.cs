@@ -125,23 +125,22 @@ namespace Brimerel.MIP.Reader.Domain
 
         public static double RoundToSignificantDigits(this double value, int digitCount)
         {
-            // Zero must return early: Log10(0) is negative infinity, which makes tmp 0 and the
+            // Zero must return early: Log10(0) is negative infinity, which makes magnitude 0 and the
             // division NaN.
             if (value == 0d)
             {
                 return value;
             }
 
-            // Example: 1234.5 with 2 digits gives scale 3 and tmp 10000; 0.12345 rounds to 0.12,
+            // Example: 1234.5 with 2 digits gives scale 3 and magnitude 10000; 0.12345 rounds to 0.12,
             // so the result is 1200. The sign survives the division, because only the scale uses
             // Abs.
             double scale = Math.Floor(Math.Log10(Math.Abs(value)));
-            double tmp = Math.Pow(10, scale + 1);
-            double tmp2 = Math.Round(value / tmp, digitCount, MidpointRounding.AwayFromZero);
+            double magnitude = Math.Pow(10, scale + 1);
+            double rounded = Math.Round(value / magnitude, digitCount, MidpointRounding.AwayFromZero);
             // Multiplying back in binary floating point can leave a tiny representation error in
             // the last digits.
-            tmp2 = tmp * tmp2;
-            return tmp2;
+            return magnitude * rounded;
         }
 
         public static decimal RoundToSignificantDigits(this decimal value, int digitCount)

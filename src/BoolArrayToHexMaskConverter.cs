@@ -206,7 +206,7 @@ namespace Brimerel.MIP.Platform.Common
             for (int i = 0; i < boolArray.Length; i++)
             {
                 bool found;
-                string temp = BoolArrayToColumnMask(boolArray[i], out found, suppressLeadingZeros);
+                string columnMask = BoolArrayToColumnMask(boolArray[i], out found, suppressLeadingZeros);
                 if (found && startMask == -1)
                 {
                     startMask = i;
@@ -216,7 +216,7 @@ namespace Brimerel.MIP.Platform.Common
                 {
                     // Empty columns inside the range are kept as " 0". They are buffered, so empty
                     // columns after the last set one are dropped unless truncation is off.
-                    string block = string.Format(" {0}", temp);
+                    string block = string.Format(" {0}", columnMask);
                     if (found || !truncateTrailingZeroMasks)
                     {
                         cellBlock.Append(trailingZeros);
@@ -269,7 +269,7 @@ namespace Brimerel.MIP.Platform.Common
             for (int i = 0; i < boolArray.Length; i++)
             {
                 bool found;
-                string temp = BoolArrayToColumnMask(boolArray[i], out found, suppressLeadingZeros);
+                string columnMask = BoolArrayToColumnMask(boolArray[i], out found, suppressLeadingZeros);
                 if (found && startMask == -1)
                 {
                     startMask = i;
@@ -277,7 +277,7 @@ namespace Brimerel.MIP.Platform.Common
 
                 if (startMask != -1)
                 {
-                    string block = string.Format(" {0}", temp);
+                    string block = string.Format(" {0}", columnMask);
                     // With truncation off, empty columns after the start are written straight
                     // away, trailing ones included. Leading empty columns are skipped either way.
                     if (found || !truncateTrailingZeroMasks)
@@ -454,12 +454,12 @@ namespace Brimerel.MIP.Platform.Common
             // The width is the longest inner array; shorter ones leave their remaining cells
             // false.
             int maxLen = source.Length;
-            int maxwirdh = 0;
+            int maxWidth = 0;
             bool[,] array;
             for (int i = 0; i < maxLen; i++)
-                if (source[i].Length > maxwirdh)
-                    maxwirdh = source[i].Length;
-            array = new bool[maxLen, maxwirdh];
+                if (source[i].Length > maxWidth)
+                    maxWidth = source[i].Length;
+            array = new bool[maxLen, maxWidth];
             for (int i = 0; i < maxLen; i++)
             {
                 bool[] temp = source[i];
@@ -477,13 +477,13 @@ namespace Brimerel.MIP.Platform.Common
         {
             // Only the first four entries are read. Example: true, false, true, true gives 1 + 4 +
             // 8 = 13, written as lowercase "d".
-            ushort tmp = 0;
-            if (bits[3]) tmp |= 8;
-            if (bits[2]) tmp |= 4;
-            if (bits[1]) tmp |= 2;
-            if (bits[0]) tmp |= 1;
+            ushort digit = 0;
+            if (bits[3]) digit |= 8;
+            if (bits[2]) digit |= 4;
+            if (bits[1]) digit |= 2;
+            if (bits[0]) digit |= 1;
 
-            return Convert.ToString(tmp, 16);
+            return Convert.ToString(digit, 16);
         }
 
         /// <summary>
@@ -534,8 +534,8 @@ namespace Brimerel.MIP.Platform.Common
             {
                 // Convert.ToUInt16 with base 16 accepts upper and lower case and throws
                 // FormatException for any other character.
-                UInt16 tmp = Convert.ToUInt16(new string(chars[i], 1), 16);
-                if ((tmp & 1) == 1)
+                UInt16 digit = Convert.ToUInt16(new string(chars[i], 1), 16);
+                if ((digit & 1) == 1)
                 {
                     bits[column, index] = true;
                 }
@@ -543,19 +543,19 @@ namespace Brimerel.MIP.Platform.Common
 
                 // Padding bits of the top digit that fall past the last row are skipped, so
                 // heights that are not a multiple of four still decode.
-                if ((tmp & 2) == 2 && index < bits.GetLength(1))
+                if ((digit & 2) == 2 && index < bits.GetLength(1))
                 {
                     bits[column, index] = true;
                 }
                 index++;
 
-                if ((tmp & 4) == 4 && index < bits.GetLength(1))
+                if ((digit & 4) == 4 && index < bits.GetLength(1))
                 {
                     bits[column, index] = true;
                 }
                 index++;
 
-                if ((tmp & 8) == 8 && index < bits.GetLength(1))
+                if ((digit & 8) == 8 && index < bits.GetLength(1))
                 {
                     bits[column, index] = true;
                 }
@@ -595,22 +595,22 @@ namespace Brimerel.MIP.Platform.Common
 
         public static bool[] GetBits(char mask)
         {
-            UInt32 tmp = Convert.ToUInt32(new string(mask, 1), 16);
+            UInt32 digit = Convert.ToUInt32(new string(mask, 1), 16);
             bool[] result = new bool[4];
 
-            if ((tmp & 1) == 1)
+            if ((digit & 1) == 1)
             {
                 result[0] = true;
             }
-            if ((tmp & 2) == 2)
+            if ((digit & 2) == 2)
             {
                 result[1] = true;
             }
-            if ((tmp & 4) == 4)
+            if ((digit & 4) == 4)
             {
                 result[2] = true;
             }
-            if ((tmp & 8) == 8)
+            if ((digit & 8) == 8)
             {
                 result[3] = true;
             }

@@ -40,9 +40,9 @@ namespace Brimerel.MIP.Platform.Common
 
         public string ReadCurrentUserStringKeyValue(string keyPath, string name)
         {
-            var key = ReadCurrentUserKey(keyPath, name);
+            var value = ReadCurrentUserKey(keyPath, name);
             // A value of a non-string registry kind throws InvalidCastException from this cast.
-            return key == null ? null : (string)key;
+            return value == null ? null : (string)value;
         }
 
         /// <summary>
@@ -74,8 +74,8 @@ namespace Brimerel.MIP.Platform.Common
 
         public string ReadLocalMachineStringKeyValue(string keyPath, string name)
         {
-            var key = ReadLocalMachineKey(keyPath, name);
-            return key == null ? null : (string)key;
+            var value = ReadLocalMachineKey(keyPath, name);
+            return value == null ? null : (string)value;
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace Brimerel.MIP.Platform.Common
             // This opens the 32-bit registry view, so on a 64-bit system it reads the WOW6432Node
             // location. Both keys are disposed on every path.
             using (var localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
-            using (RegistryKey key = keyPath == null ? null : (localMachine).OpenSubKey(keyPath))
+            using (RegistryKey key = keyPath == null ? null : localMachine.OpenSubKey(keyPath))
             {
                 if (key != null && name != null)
                 {
@@ -227,10 +227,10 @@ namespace Brimerel.MIP.Platform.Common
         /// </returns>
         public int ReadLocalMachineDWORDKeyValue(string keyPath, string name)
         {
-            var key = ReadLocalMachineKey(keyPath, name);
+            var value = ReadLocalMachineKey(keyPath, name);
             // -1 stands for "absent", so a stored -1 cannot be told apart from a missing value. A
             // non-DWORD value throws on the cast.
-            return key == null ? -1 : (int)key;
+            return value == null ? -1 : (int)value;
         }
 
         /// <summary>

@@ -103,10 +103,10 @@ namespace Brimerel.MIP.Platform.Common
         {
             // Returns null both when the field is missing and when its value is null; callers
             // cannot tell the two apart.
-            var property = GetField(fieldName, o.GetType());
-            if (property != null)
+            var field = GetField(fieldName, o.GetType());
+            if (field != null)
             {
-                return property.GetValue(o);
+                return field.GetValue(o);
             }
 
             return null;
